@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Data.Entity;
+using System.ComponentModel.DataAnnotations;
+using System.Web.Security;
+using System.IO;
+using System.Data.SqlClient;
+
+
+
+namespace MvcApplication1.Models
+{
+    public class User : Interface1
+    {
+        #region Interface1 Members
+        public void save(UserInfo user)
+        {
+            using (Database1Entities3 db = new Database1Entities3())
+            {
+                db.UserInfoes.Add(user);
+                db.SaveChanges();
+            }
+        }
+        public bool Pass(string userName, string pswd)
+        {
+            using (Database1Entities3 db = new Database1Entities3())
+            {
+                var name = (from x in db.UserInfoes
+                            where x.Username.Equals(userName)
+                            select x).ToList();
+                var p = name.ElementAt(0).Password;
+                if (pswd.Equals(p))
+                {
+                    return true;
+                }
+
+                return false;
+            }
+        }
+        public string Redirect(string un)
+        {
+            using (Database1Entities3 db = new Database1Entities3())
+            {
+                var user = (from x in db.UserInfoes
+                            where x.Username.Equals(un)
+                            select x).ToList();
+                string status = user.ElementAt(0).Status;
+                return status;
+            }
+
+        }
+        public int checkUserName(string un)
+        {
+            using (Database1Entities3 db = new Database1Entities3())
+            {
+                var user = (from x in db.UserInfoes
+                            where x.Username.Equals(un)
+                            select x).ToList();
+                int s = user.Count;
+                return s;
+            }
+        }
+
+        public Quiz StartQuizCS(String cs)
+        {
+            Category c= new Category();
+            Database1Entities3 db = new Database1Entities3();
+            Category selCat = (from x in db.Categories
+                               where x.Name.Equals(cs)
+                               select x).First();
+            int selCategory = selCat.Id;
+            Quiz q = (from x in db.Quizs
+                      where x.Category == selCategory
+                      select x).First();
+            return q;
+          
+        }
+        public Quiz StartQuizGs(String gs)
+        {
+            Category c = new Category();
+            Database1Entities3 db = new Database1Entities3();
+            Category selCat = (from x in db.Categories
+                               where x.Name.Equals(gs)
+                               select x).First();
+            int selCategory = selCat.Id;
+            Quiz q = (from x in db.Quizs
+                      where x.Category == selCategory
+                      select x).First();
+            return q;
+
+        }
+        public Quiz StartQuizGk(String gk)
+        {
+            Category c = new Category();
+            Database1Entities3 db = new Database1Entities3();
+            Category selCat = (from x in db.Categories
+                               where x.Name.Equals(gk)
+                               select x).First();
+            int selCategory = selCat.Id;
+            Quiz q = (from x in db.Quizs
+                      where x.Category == selCategory
+                      select x).First();
+            return q;
+
+        }
+        
+        public void AddQuiz(String ques,String a,String b,String c,String d,String crct,int categ)
+        {
+            Database1Entities3 db = new Database1Entities3();
+            Quiz q = new Quiz();
+            q.Question = ques;
+            q.OptionA = a;
+            q.OptionB = b;
+            q.OptionC = c;
+            q.OptionD = d;
+            q.Correct = crct;
+            q.Category = categ;
+
+            db.Quizs.Add(q);
+            db.SaveChanges();
+        }
+        public void UploadQuiz(HttpPostedFileBase file, String category)
+        {
+            Database1Entities3 db = new Database1Entities3();
+            file.SaveAs("F://quiz.txt");
+            using (StreamReader fr = new StreamReader(new FileStream("F://quiz.txt", FileMode.Open)))
+            {
+                Quiz q = new Quiz();
+                int cat=0;
+
+                String cltgr = fr.ReadLine();
+
+                if (cltgr.Equals("Computer Science"))
+                {
+                    cat = 1;
+
+                }
+                else if(cltgr.Equals("General Knowledge"))
+                {
+                    cat = 2;
+                }
+                else if(cltgr.Equals("General Science"))
+                {
+                    cat = 3;
+                }
+
+                while(!fr.EndOfStream)
+                {
+                    q.Category=cat;
+                    q.Question=fr.ReadLine();
+                    q.OptionA=fr.ReadLine();
+                    q.OptionB=fr.ReadLine();
+                    q.OptionC=fr.ReadLine();
+                    q.OptionD=fr.ReadLine();
+                    q.Correct=fr.ReadLine();
+
+                    db.Quizs.Add(q);
+                    db.SaveChanges();
+                }
+            }
+            
+        }
+        
+        #endregion
+    }
+    
+    
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Web;
+using System.Web.Mvc;
+using MvcApplication1.Models;
+
+namespace MvcApplication1.Controllers
+{
+    public class HomeController : Controller
+    {
+        //
+        // GET: /Home/
+        private Interface1 i;
+        public ActionResult Index()
+        {
+          return View();
+        }
+
+        public HomeController(Interface1 user)
+        {
+            i = user;
+        }
+        public ActionResult Register()
+        {
+            return View();
+        }
+
+         [HttpPost]
+        public ActionResult Register1()
+        {
+
+            UserInfo u = new UserInfo();
+            u.FirstName = Request["FirstName"];
+            u.LastName = Request["LastName"];
+            u.Username = Request["Username"];
+            u.Password = Request["Password"];
+            u.Status = Request["r1"];
+            
+            i.save(u);
+            return RedirectToAction("Index");
+            
+        }
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public ActionResult Redirect(UserInfo info)
+        {
+            //To redirect to user page or admin page....
+            if (ModelState.IsValid)
+            {
+                string who = i.Redirect(info.Username);
+                string pass = info.Password;
+                bool ok = i.Pass(info.Username, pass);
+                if (ok)
+                {
+                   
+                    Session["uname"]=info.Username;
+                    if (who == "user")
+                    {
+                        return RedirectToAction("Index", "User");
+                    }
+                    else if (who == "admin")
+                    {
+                        return RedirectToAction("Index", "Admin");
+                    }
+                    else
+                    {
+                        return RedirectToAction("Index");
+                    }
+                }
+                return RedirectToAction("Index");
+            }
+            return View();
+
+        }
+
+        public JsonResult CheckUserName()
+        {
+
+
+            string username = Request["un"];
+            int result = i.checkUserName(username);
+            if (result == 0)
+            {
+                return Json(true, JsonRequestBehavior.AllowGet);
+            }
+            return Json(false, JsonRequestBehavior.AllowGet);
+        }
+  
+    }
+}
