@@ -124,8 +124,8 @@ namespace MvcApplication1.Models
         public void UploadQuiz(HttpPostedFileBase file, String category)
         {
             Database1Entities3 db = new Database1Entities3();
-            file.SaveAs("F://quiz.txt");
-            using (StreamReader fr = new StreamReader(new FileStream("F://quiz.txt", FileMode.Open)))
+            file.SaveAs(Path.Combine(Path.GetTempPath(), "quiz.txt"));
+            using (StreamReader fr = new StreamReader(new FileStream(Path.Combine(Path.GetTempPath(), "quiz.txt"), FileMode.Open)))
             {
                 Quiz q = new Quiz();
                 int cat=0;
