@@ -44,5 +44,30 @@ check "an empty user name is refused" has "$(login other '' pw)" "<li>User Name 
 check "a free user name" [ "$(go other "$B/Home/CheckUserName?un=bob")" = true ]
 check "a taken user name" [ "$(go other "$B/Home/CheckUserName?un=ann")" = false ]
 
+# Admin: add questions by hand (AddManually to Computer Science, AddMore to General Knowledge) and from a file.
+go adm -d 'h1=cs&ques=Two+in+binary&a=1&b=10&c=11&d=100&correct=b' $B/Admin/AddManually > /dev/null
+go adm -d 'h1=General+Knowledge&ques=Capital+of+France&a=Rome&b=Paris&c=Oslo&d=Bern&correct=b' $B/Admin/AddMore > /dev/null
+check "AddManually stores a question in category 1" [ "$(db "SELECT Category, OptionB, Correct FROM Quiz WHERE Question = 'Two in binary'")" = "1|10|b" ]
+check "AddMore stores a question in category 2" [ "$(db "SELECT Category FROM Quiz WHERE Question = 'Capital of France'")" = 2 ]
+printf 'General Science\nWhat is H2O\nwater\nsalt\nair\nfire\na\nWhat is NaCl\nwater\nsalt\nair\nfire\nb\n' > "$T/quiz.txt"
+go adm -F 'h1=General Science' -F "file=@$T/quiz.txt" $B/Admin/AddQuizFromFile > /dev/null
+check "an upload stores each of its questions in category 3" \
+    [ "$(db "SELECT group_concat(Question || ':' || OptionB || ':' || Correct) FROM Quiz WHERE Category = 3")" = "What is H2O:salt:a,What is NaCl:salt:b" ]
+
+# Admin: view users, a category's first question, and its questions one by one, twice in one session.
+check "ViewUsers lists a registered user" has "$(go adm $B/Admin/ViewUsers)" "<td>Ann</td><td>Lee</td><td>ann</td><td>user</td>"
+check "ViewQuizGs shows the category's first question" has "$(go adm $B/Admin/ViewQuizGs)" "<h2>What is H2O</h2>"
+browse=""
+for i in 1 2 3 4; do browse+="$(go adm $B/Admin/ViewQuizG | sed -n 's|^<h2>\([^<]*\)</h2>$|\1|p; s|.*\(/Admin/Index\)$|\1|p');"; done
+check "browsing a category ends on Index, and the next browse starts again" [ "$browse" = "What is H2O;What is NaCl;/Admin/Index;What is H2O;" ]
+
+# Admin: edit a question, then delete it.
+id=$(db "SELECT Id FROM Quiz WHERE Category = 1")
+check "Edit shows the question's values" has "$(go adm $B/Admin/Edit/$id)" '<input name="b" value="10" />'
+go adm -d "Id=$id&ques=Three+in+binary&a=11&b=10&c=1&d=0&correct=a" $B/Admin/Edit1 > /dev/null
+check "Edit1 changes the stored question" [ "$(db "SELECT Question, OptionA, OptionD, Correct FROM Quiz WHERE Id = $id")" = "Three in binary|11|0|a" ]
+go adm $B/Admin/Delete/$id > /dev/null
+check "Delete removes the question" [ "$(db "SELECT count(*) FROM Quiz WHERE Id = $id")" = 0 ]
+
 echo "$pass passed, $fail failed"
 [ $fail -eq 0 ]

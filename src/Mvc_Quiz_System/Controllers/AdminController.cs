@@ -150,6 +150,8 @@ namespace MvcApplication1.Controllers
         int index = (int)Session["index"];
         if (index >= current_questions.Count)
         {
+            Session.Remove("index");
+            Session.Remove("questions");
             return RedirectToAction("/Index");
         }
         return View(current_questions.ElementAt(index));
@@ -182,6 +184,8 @@ namespace MvcApplication1.Controllers
         int index = (int)Session["index"];
         if (index >= current_questions.Count)
         {
+            Session.Remove("index");
+            Session.Remove("questions");
             return RedirectToAction("/Index");
         }
         return View(current_questions.ElementAt(index));
@@ -215,6 +219,8 @@ namespace MvcApplication1.Controllers
             int index = (int)Session["index"];
             if (index >= current_questions.Count)
             {
+                Session.Remove("index");
+                Session.Remove("questions");
                 return RedirectToAction("/Index");
             }
             return View(current_questions.ElementAt(index));
