@@ -62,12 +62,23 @@ for i in 1 2 3 4; do browse+="$(go adm $B/Admin/ViewQuizG | sed -n 's|^<h2>\([^<
 check "browsing a category ends on Index, and the next browse starts again" [ "$browse" = "What is H2O;What is NaCl;/Admin/Index;What is H2O;" ]
 
 # Admin: edit a question, then delete it.
-id=$(db "SELECT Id FROM Quiz WHERE Category = 1")
-check "Edit shows the question's values" has "$(go adm $B/Admin/Edit/$id)" '<input name="b" value="10" />'
-go adm -d "Id=$id&ques=Three+in+binary&a=11&b=10&c=1&d=0&correct=a" $B/Admin/Edit1 > /dev/null
-check "Edit1 changes the stored question" [ "$(db "SELECT Question, OptionA, OptionD, Correct FROM Quiz WHERE Id = $id")" = "Three in binary|11|0|a" ]
+id=$(db "SELECT Id FROM Quiz WHERE Category = 2")
+check "Edit shows the question's values" has "$(go adm $B/Admin/Edit/$id)" '<input name="b" value="Paris" />'
+go adm -d "Id=$id&ques=Capital+of+Italy&a=Rome&b=Paris&c=Oslo&d=Bern&correct=a" $B/Admin/Edit1 > /dev/null
+check "Edit1 changes the stored question" [ "$(db "SELECT Question, OptionA, Correct FROM Quiz WHERE Id = $id")" = "Capital of Italy|Rome|a" ]
 go adm $B/Admin/Delete/$id > /dev/null
 check "Delete removes the question" [ "$(db "SELECT count(*) FROM Quiz WHERE Id = $id")" = 0 ]
+
+# User (logged in as ann above): the General Science quiz, answered once right (a) and once wrong (a).
+go ann $B/User/StartQuizG > /dev/null
+go ann -d op=a $B/User/StartQuizG > /dev/null
+check "the quiz's last answer leads to ShowResult" ends "$(go ann -d op=a $B/User/StartQuizG)" "$B/User/ShowResult"
+check "ShowResult shows 1 of 2" has "$(go ann $B/User/ShowResult)" $'<p>Questions: 2</p>\n<p>Correct answers: 1</p>'
+check "the result is recorded" [ "$(db "SELECT Username, Category, TotalQuestions, Correct, Score FROM Result")" = "ann|General Science|2|1|1" ]
+check "a second quiz starts from its first question" has "$(go ann $B/User/StartQuizC)" "<h2>Two in binary</h2>"
+check "User/Index opens" has "$(go ann $B/User)" '<a href="/User/StartQuizCS">Computer Science</a>'
+check "StartQuizCS opens" has "$(go ann $B/User/StartQuizCS)" '<a href="/User/StartQuizC">Start the quiz</a>'
+check "QuizDetails opens" has "$(go ann $B/User/QuizDetails)" "<h2>How a quiz goes</h2>"
 
 echo "$pass passed, $fail failed"
 [ $fail -eq 0 ]
