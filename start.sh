@@ -8,9 +8,7 @@ PORT=${1:-8080}
 WEB=$(realpath "${2:-src/Mvc_Quiz_System}")
 FCGI=$((PORT + 1000))
 dotnet build src/Mvc_Quiz_System -nologo -v q
-if [ -f src/Mvc_Quiz_System/App_Data/Database1.sql ] && [ ! -f "$WEB/App_Data/Database1.sqlite" ]; then
-    sqlite3 "$WEB/App_Data/Database1.sqlite" < src/Mvc_Quiz_System/App_Data/Database1.sql
-fi
+[ -f "$WEB/App_Data/Database1.sqlite" ] || sqlite3 "$WEB/App_Data/Database1.sqlite" < src/Mvc_Quiz_System/App_Data/Database1.sql
 RUN=$(mktemp -d)
 sed "s|@PORT@|$PORT|; s|@ROOT@|$WEB|; s|@FCGI@|$FCGI|" nginx.conf > "$RUN/nginx.conf"
 trap 'kill $SERVERS 2>/dev/null; wait; rm -rf "$RUN"' EXIT
