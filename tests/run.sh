@@ -29,15 +29,22 @@ for i in $(seq 120); do curl -sf -o /dev/null $B/ && break; sleep 1; done
 # The home page is the login form: HomeController was built by the kernel.
 check "home page shows the login form" has "$(curl -s $B/)" '<form action="/Home/Redirect" method="post"><input name="__RequestVerificationToken"'
 
-# Register stores the user and goes back to the login page.
+# Register stores the user, its password hashed, and goes back to the login page.
 check "register stores the user" ends "$(go ann -d 'FirstName=Ann&LastName=Lee&Username=ann&Password=pw&r1=user' $B/Home/Register1)" "$B/"
-check "registered user's row" [ "$(db "SELECT FirstName, LastName, Password, Status FROM UserInfo WHERE Username = 'ann'")" = "Ann|Lee|pw|user" ]
+check "registered user's row, password hashed" [ "$(db "SELECT FirstName, LastName, Password <> 'pw', Status FROM UserInfo WHERE Username = 'ann'")" = "Ann|Lee|1|user" ]
 go adm -d 'FirstName=Al&LastName=Ma&Username=al&Password=secret&r1=admin' $B/Home/Register1 > /dev/null
+go other -d 'FirstName=Eve&LastName=X&Username=eve&Password=pw&r1=admin' $B/Home/Register1 > /dev/null
+check "once there is an admin, only an admin registers another" [ "$(db "SELECT count(*) FROM UserInfo WHERE Username = 'eve'")" = 0 ]
+check "a taken user name is not registered again" has "$(go other -d 'Username=ann&Password=x&r1=user' $B/Home/Register1)" "<h2>Register</h2>"
 
 # Log in: a user lands on User/Index, an admin on Admin/Index, a wrong password on Home/Index.
+# Admin pages are for an admin, User pages for anyone logged in.
 check "a user logs in to User/Index" ends "$(login ann ann pw)" "$B/User"
 check "an admin logs in to Admin/Index" ends "$(login adm al secret)" "$B/Admin"
 check "a wrong password goes back to Home/Index" ends "$(login other al wrong)" "$B/"
+check "an unknown user name goes back to Home/Index" ends "$(login other nobody pw)" "$B/"
+check "only an admin reaches Admin pages" ends "$(go ann $B/Admin/ViewUsers)" "$B/"
+check "only a logged-in user reaches User pages" ends "$(go other $B/User/StartQuizC)" "$B/"
 check "an empty user name is refused" has "$(login other '' pw)" "<li>User Name is Required</li>"
 
 # Check a user name: free or taken.
@@ -58,8 +65,9 @@ check "an upload stores each of its questions in category 3" \
 check "ViewUsers lists a registered user" has "$(go adm $B/Admin/ViewUsers)" "<td>Ann</td><td>Lee</td><td>ann</td><td>user</td>"
 check "ViewQuizGs shows the category's first question" has "$(go adm $B/Admin/ViewQuizGs)" "<h2>What is H2O</h2>"
 browse=""
-for i in 1 2 3 4; do browse+="$(go adm $B/Admin/ViewQuizG | sed -n 's|^<h2>\([^<]*\)</h2>$|\1|p; s|.*\(/Admin/Index\)$|\1|p');"; done
-check "browsing a category ends on Index, and the next browse starts again" [ "$browse" = "What is H2O;What is NaCl;/Admin/Index;What is H2O;" ]
+for i in 1 2 3 4; do browse+="$(go adm $B/Admin/ViewQuizG | sed -n 's|^<h2>\([^<]*\)</h2>$|\1|p; s|.*\(/Admin\)$|\1|p');"; done
+check "browsing a category ends on Index, and the next browse starts again" [ "$browse" = "What is H2O;What is NaCl;/Admin;What is H2O;" ]
+check "browsing another category starts at its first question" has "$(go adm $B/Admin/ViewQuizC)" "<h2>Two in binary</h2>"
 
 # Admin: edit a question, then delete it.
 id=$(db "SELECT Id FROM Quiz WHERE Category = 2")
@@ -68,13 +76,17 @@ go adm -d "Id=$id&ques=Capital+of+Italy&a=Rome&b=Paris&c=Oslo&d=Bern&correct=a" 
 check "Edit1 changes the stored question" [ "$(db "SELECT Question, OptionA, Correct FROM Quiz WHERE Id = $id")" = "Capital of Italy|Rome|a" ]
 go adm $B/Admin/Delete/$id > /dev/null
 check "Delete removes the question" [ "$(db "SELECT count(*) FROM Quiz WHERE Id = $id")" = 0 ]
+check "deleting it again answers not found" [ "$(curl -s -b "$T/adm" -o /dev/null -w '%{http_code}' $B/Admin/Delete/$id)" = 404 ]
 
 # User (logged in as ann above): the General Science quiz, answered once right (a) and once wrong (a).
+go ann $B/User/StartQuizG > /dev/null
+check "a quiz left mid-way gives way to another category's" has "$(go ann $B/User/StartQuizC)" "<h2>Two in binary</h2>"
 go ann $B/User/StartQuizG > /dev/null
 go ann -d op=a $B/User/StartQuizG > /dev/null
 check "the quiz's last answer leads to ShowResult" ends "$(go ann -d op=a $B/User/StartQuizG)" "$B/User/ShowResult"
 check "ShowResult shows 1 of 2" has "$(go ann $B/User/ShowResult)" $'<p>Questions: 2</p>\n<p>Correct answers: 1</p>'
 check "the result is recorded" [ "$(db "SELECT Username, Category, TotalQuestions, Correct, Score FROM Result")" = "ann|General Science|2|1|1" ]
+check "ShowResult again goes back to User/Index" ends "$(go ann $B/User/ShowResult)" "$B/User"
 check "a second quiz starts from its first question" has "$(go ann $B/User/StartQuizC)" "<h2>Two in binary</h2>"
 check "User/Index opens" has "$(go ann $B/User)" '<a href="/User/StartQuizCS">Computer Science</a>'
 check "StartQuizCS opens" has "$(go ann $B/User/StartQuizCS)" '<a href="/User/StartQuizC">Start the quiz</a>'

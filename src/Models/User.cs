@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Data.Entity;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Security;
+using System.Web.Helpers;
 using System.IO;
 using System.Data.SqlClient;
 
@@ -19,6 +20,7 @@ namespace MvcApplication1.Models
         {
             using (Database1Entities3 db = new Database1Entities3())
             {
+                user.Password = Crypto.HashPassword(user.Password);
                 db.UserInfoes.Add(user);
                 db.SaveChanges();
             }
@@ -30,8 +32,8 @@ namespace MvcApplication1.Models
                 var name = (from x in db.UserInfoes
                             where x.Username.Equals(userName)
                             select x).ToList();
-                var p = name.ElementAt(0).Password;
-                if (pswd.Equals(p))
+                var p = name.Select(x => x.Password).FirstOrDefault();
+                if (p != null && Crypto.VerifyHashedPassword(p, pswd))
                 {
                     return true;
                 }
@@ -46,7 +48,7 @@ namespace MvcApplication1.Models
                 var user = (from x in db.UserInfoes
                             where x.Username.Equals(un)
                             select x).ToList();
-                string status = user.ElementAt(0).Status;
+                string status = user.Select(x => x.Status).FirstOrDefault();
                 return status;
             }
 

@@ -17,6 +17,14 @@ namespace MvcApplication1.Controllers
             i = user;
         }
 
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            if (Session["uname"] == null || i.Redirect(Session["uname"].ToString()) != "admin")
+            {
+                filterContext.Result = RedirectToAction("Index", "Home");
+            }
+        }
+
         public ActionResult Index()
         { 
             return View();
@@ -130,7 +138,7 @@ namespace MvcApplication1.Controllers
     }
     public ActionResult ViewQuizG()
     {
-        if (Session["index"] == null)
+        if (Session["index"] == null || !"ViewQuizG".Equals(Session["quiz"]))
         {
             Database1Entities3 entities = new Database1Entities3();
             int cat = 3;
@@ -140,6 +148,7 @@ namespace MvcApplication1.Controllers
             List<Quiz> questions = categories.ElementAt(random_category).Quizs.ToList();
             Session["questions"] = questions;
             Session["index"] = 0;
+            Session["quiz"] = "ViewQuizG";
         }
         else
         {
@@ -152,7 +161,7 @@ namespace MvcApplication1.Controllers
         {
             Session.Remove("index");
             Session.Remove("questions");
-            return RedirectToAction("/Index");
+            return RedirectToAction("Index");
         }
         return View(current_questions.ElementAt(index));
     }
@@ -164,7 +173,7 @@ namespace MvcApplication1.Controllers
     }
     public ActionResult ViewQuizK()
     {
-        if (Session["index"] == null)
+        if (Session["index"] == null || !"ViewQuizK".Equals(Session["quiz"]))
         {
             Database1Entities3 entities = new Database1Entities3();
             int cat = 2;
@@ -174,6 +183,7 @@ namespace MvcApplication1.Controllers
             List<Quiz> questions = categories.ElementAt(random_category).Quizs.ToList();
             Session["questions"] = questions;
             Session["index"] = 0;
+            Session["quiz"] = "ViewQuizK";
         }
         else
         {
@@ -186,7 +196,7 @@ namespace MvcApplication1.Controllers
         {
             Session.Remove("index");
             Session.Remove("questions");
-            return RedirectToAction("/Index");
+            return RedirectToAction("Index");
         }
         return View(current_questions.ElementAt(index));
     }
@@ -199,7 +209,7 @@ namespace MvcApplication1.Controllers
 
     public ActionResult ViewQuizC()
     {
-            if (Session["index"] == null)
+            if (Session["index"] == null || !"ViewQuizC".Equals(Session["quiz"]))
             {
                 Database1Entities3 entities = new Database1Entities3();
                 int cat = 1;
@@ -209,6 +219,7 @@ namespace MvcApplication1.Controllers
                 List<Quiz> questions=categories.ElementAt(random_category).Quizs.ToList();
                 Session["questions"] = questions;
                 Session["index"] = 0;
+                Session["quiz"] = "ViewQuizC";
             }
             else
             {
@@ -221,7 +232,7 @@ namespace MvcApplication1.Controllers
             {
                 Session.Remove("index");
                 Session.Remove("questions");
-                return RedirectToAction("/Index");
+                return RedirectToAction("Index");
             }
             return View(current_questions.ElementAt(index));
     }
@@ -271,6 +282,10 @@ namespace MvcApplication1.Controllers
     {
         Database1Entities3 entities = new Database1Entities3();
         Quiz q = entities.Quizs.Find(id);
+        if (q == null)
+        {
+            return HttpNotFound();
+        }
         entities.Quizs.Remove(q);
         entities.SaveChanges();
         return View("Index");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using MvcApplication1.Models;
@@ -34,6 +35,15 @@ namespace MvcApplication1.Controllers
             u.Username = Request["Username"];
             u.Password = Request["Password"];
             u.Status = Request["r1"];
+            if (u.Status == "admin" && (Session["uname"] == null || i.Redirect(Session["uname"].ToString()) != "admin")
+                && new Database1Entities3().UserInfoes.FirstOrDefault(x => x.Status.Equals("admin")) != null)
+            {
+                return new HttpStatusCodeResult(403);
+            }
+            if (i.checkUserName(u.Username) != 0)
+            {
+                return View("Register");
+            }
             
             i.save(u);
             return RedirectToAction("Index");

@@ -22,9 +22,17 @@ namespace MvcApplication1.Controllers
             i = user;
         }
 
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            if (Session["uname"] == null)
+            {
+                filterContext.Result = RedirectToAction("Index", "Home");
+            }
+        }
+
         public ActionResult StartQuizC(string op)
         {
-            if (Session["index"] == null)
+            if (Session["index"] == null || !"StartQuizC".Equals(Session["quiz"]))
             {
                 Database1Entities3 entities = new Database1Entities3();
                 int cat = 1;
@@ -34,6 +42,7 @@ namespace MvcApplication1.Controllers
                 List<Quiz> questions = categories.ElementAt(random_category).Quizs.ToList();
                 Session["questions"] = questions;
                 Session["index"] = 0;
+                Session["quiz"] = "StartQuizC";
                 Session["correct"] = 0;
                 Session["total"] = questions.Count;
             }
@@ -49,7 +58,7 @@ namespace MvcApplication1.Controllers
             int index = (int)Session["index"];
             if (index >= current_questions.Count)
             {
-                return RedirectToAction("/ShowResult");
+                return RedirectToAction("ShowResult");
             }
             return View(current_questions.ElementAt(index));
         }
@@ -64,7 +73,7 @@ namespace MvcApplication1.Controllers
 
         public ActionResult StartQuizG(string op)
         {
-            if (Session["index"] == null)
+            if (Session["index"] == null || !"StartQuizG".Equals(Session["quiz"]))
             {
                 Database1Entities3 entities = new Database1Entities3();
                 int cat = 3;
@@ -74,6 +83,7 @@ namespace MvcApplication1.Controllers
                 List<Quiz> questions = categories.ElementAt(random_category).Quizs.ToList();
                 Session["questions"] = questions;
                 Session["index"] = 0;
+                Session["quiz"] = "StartQuizG";
                 Session["correct"] = 0;
                 Session["total"] = questions.Count;
             }
@@ -89,7 +99,7 @@ namespace MvcApplication1.Controllers
             int index = (int)Session["index"];
             if (index >= current_questions.Count)
             {
-                return RedirectToAction("/ShowResult");
+                return RedirectToAction("ShowResult");
             }
             return View(current_questions.ElementAt(index));
         }
@@ -101,7 +111,7 @@ namespace MvcApplication1.Controllers
         }
         public ActionResult StartQuizK(string op)
         {
-            if (Session["index"] == null)
+            if (Session["index"] == null || !"StartQuizK".Equals(Session["quiz"]))
             {
                 Database1Entities3 entities = new Database1Entities3();
                 int cat = 2;
@@ -111,6 +121,7 @@ namespace MvcApplication1.Controllers
                 List<Quiz> questions = categories.ElementAt(random_category).Quizs.ToList();
                 Session["questions"] = questions;
                 Session["index"] = 0;
+                Session["quiz"] = "StartQuizK";
                 Session["correct"] = 0;
                 Session["total"] = questions.Count;
             }
@@ -126,7 +137,7 @@ namespace MvcApplication1.Controllers
             int index = (int)Session["index"];
             if (index >= current_questions.Count)
             {
-                return RedirectToAction("/ShowResult");
+                return RedirectToAction("ShowResult");
             }
             return View(current_questions.ElementAt(index));
         }
@@ -140,6 +151,10 @@ namespace MvcApplication1.Controllers
 
         public ActionResult ShowResult()
         {
+            if (Session["questions"] == null)
+            {
+                return RedirectToAction("Index");
+            }
             //To insert in database
             Database1Entities3 context = new Database1Entities3();
             Result r = new Result();
