@@ -60,6 +60,7 @@ printf 'General Science\nWhat is H2O\nwater\nsalt\nair\nfire\na\nWhat is NaCl\nw
 go adm -F 'h1=General Science' -F "file=@$T/quiz.txt" $B/Admin/AddQuizFromFile > /dev/null
 check "an upload stores each of its questions in category 3" \
     [ "$(db "SELECT group_concat(Question || ':' || OptionB || ':' || Correct) FROM Quiz WHERE Category = 3")" = "What is H2O:salt:a,What is NaCl:salt:b" ]
+check "an upload with no file chosen goes back to Admin/Index" has "$(go adm -F 'h1=cs' -F 'file=@/dev/null' $B/Admin/AddQuizFromFile)" "<h2>Admin</h2>"
 
 # Admin: view users, a category's first question, and its questions one by one, twice in one session.
 check "ViewUsers lists a registered user" has "$(go adm $B/Admin/ViewUsers)" "<td>Ann</td><td>Lee</td><td>ann</td><td>user</td>"

@@ -132,7 +132,7 @@ namespace MvcApplication1.Models
                 Quiz q = new Quiz();
                 int cat=0;
 
-                String cltgr = fr.ReadLine();
+                String cltgr = fr.ReadLine() ?? "";
 
                 if (cltgr.Equals("Computer Science"))
                 {
