@@ -13,9 +13,9 @@ using System.Data.SqlClient;
 
 namespace MvcApplication1.Models
 {
-    public class User : Interface1
+    public class User : IUser
     {
-        #region Interface1 Members
+        #region IUser Members
         public void save(UserInfo user)
         {
             using (Database1Entities3 db = new Database1Entities3())

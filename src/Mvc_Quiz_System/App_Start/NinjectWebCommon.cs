@@ -62,7 +62,7 @@ namespace MvcApplication1.App_Start
         /// <param name="kernel">The kernel.</param>
         private static void RegisterServices(IKernel kernel)
         {
-             kernel.Bind<Interface1>().To<User>();
+             kernel.Bind<IUser>().To<User>();
         }        
     }
 }

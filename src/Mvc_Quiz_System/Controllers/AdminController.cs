@@ -11,15 +11,15 @@ namespace MvcApplication1.Controllers
     {
         //
         // GET: /Admin/
-        private Interface1 i;
-        public AdminController(Interface1 user)
+        private IUser user;
+        public AdminController(IUser user)
         { 
-            i = user;
+            this.user = user;
         }
 
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
-            if (Session["uname"] == null || i.Redirect(Session["uname"].ToString()) != "admin")
+            if (Session["uname"] == null || user.Redirect(Session["uname"].ToString()) != "admin")
             {
                 filterContext.Result = RedirectToAction("Index", "Home");
             }
@@ -60,7 +60,7 @@ namespace MvcApplication1.Controllers
         
         HttpPostedFileBase file = Request.Files[0];
         string category = Request["h1"];
-        i.UploadQuiz(file, category);
+        user.UploadQuiz(file, category);
         return View("Index");
     }
 
@@ -96,7 +96,7 @@ namespace MvcApplication1.Controllers
         string option_d = Request["d"];
         string correct_option = Request["correct"];
 
-        i.AddQuiz(question, option_a, option_b, option_c, option_d, correct_option, cat);
+        user.AddQuiz(question, option_a, option_b, option_c, option_d, correct_option, cat);
         return View("AddQuizManually");
     }
 
@@ -125,7 +125,7 @@ namespace MvcApplication1.Controllers
         string option_d = Request["d"];
         string correct_option = Request["correct"];
 
-        i.AddQuiz(question, option_a, option_b, option_c, option_d, correct_option, cat);
+        user.AddQuiz(question, option_a, option_b, option_c, option_d, correct_option, cat);
         return View("AddQuizManually");
     }
 
@@ -133,7 +133,7 @@ namespace MvcApplication1.Controllers
     public ViewResult ViewQuizGs()
     {
         string cat = "General Science";
-        Quiz q= i.StartQuizGs(cat);
+        Quiz q= user.StartQuizGs(cat);
         return View(q);
     }
     public ActionResult ViewQuizG()
@@ -168,7 +168,7 @@ namespace MvcApplication1.Controllers
     public ViewResult ViewQuizGk()
     {
         string cat = "General Knowledge";
-        Quiz q = i.StartQuizGk(cat);
+        Quiz q = user.StartQuizGk(cat);
         return View(q);
     }
     public ActionResult ViewQuizK()
@@ -203,7 +203,7 @@ namespace MvcApplication1.Controllers
     public ViewResult ViewQuizCS()
     {
         string cat = "Computer Science";
-        Quiz q= i.StartQuizCS(cat);
+        Quiz q= user.StartQuizCS(cat);
         return View(q);
     }
 

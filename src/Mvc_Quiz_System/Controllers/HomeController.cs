@@ -10,15 +10,15 @@ namespace MvcApplication1.Controllers
     {
         //
         // GET: /Home/
-        private Interface1 i;
+        private IUser user;
         public ActionResult Index()
         {
           return View();
         }
 
-        public HomeController(Interface1 user)
+        public HomeController(IUser user)
         {
-            i = user;
+            this.user = user;
         }
         public ActionResult Register()
         {
@@ -35,17 +35,17 @@ namespace MvcApplication1.Controllers
             u.Username = Request["Username"];
             u.Password = Request["Password"];
             u.Status = Request["r1"];
-            if (u.Status == "admin" && (Session["uname"] == null || i.Redirect(Session["uname"].ToString()) != "admin")
+            if (u.Status == "admin" && (Session["uname"] == null || user.Redirect(Session["uname"].ToString()) != "admin")
                 && new Database1Entities3().UserInfoes.FirstOrDefault(x => x.Status.Equals("admin")) != null)
             {
                 return new HttpStatusCodeResult(403);
             }
-            if (i.checkUserName(u.Username) != 0)
+            if (user.checkUserName(u.Username) != 0)
             {
                 return View("Register");
             }
             
-            i.save(u);
+            user.save(u);
             return RedirectToAction("Index");
             
         }
@@ -57,9 +57,9 @@ namespace MvcApplication1.Controllers
             //To redirect to user page or admin page....
             if (ModelState.IsValid)
             {
-                string who = i.Redirect(info.Username);
+                string who = user.Redirect(info.Username);
                 string pass = info.Password;
-                bool ok = i.Pass(info.Username, pass);
+                bool ok = user.Pass(info.Username, pass);
                 if (ok)
                 {
                    
@@ -88,7 +88,7 @@ namespace MvcApplication1.Controllers
 
 
             string username = Request["un"];
-            int result = i.checkUserName(username);
+            int result = user.checkUserName(username);
             if (result == 0)
             {
                 return Json(true, JsonRequestBehavior.AllowGet);

@@ -11,15 +11,15 @@ namespace MvcApplication1.Controllers
     {
         //
         // GET: /User/
-        private Interface1 i;
+        private IUser user;
         public ActionResult Index()
         {
             return View();
         }
 
-        public UserController(Interface1 user)
+        public UserController(IUser user)
         {
-            i = user;
+            this.user = user;
         }
 
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
@@ -66,7 +66,7 @@ namespace MvcApplication1.Controllers
         public ViewResult StartQuizCS()
         {
             string cat = "Computer Science";
-            Quiz q= i.StartQuizCS(cat);
+            Quiz q= user.StartQuizCS(cat);
             return View(q);
         }
 
@@ -106,7 +106,7 @@ namespace MvcApplication1.Controllers
         public ViewResult StartQuizGs()
         {
             string cat = "General Science";
-            Quiz q= i.StartQuizGs(cat);
+            Quiz q= user.StartQuizGs(cat);
             return View(q);
         }
         public ActionResult StartQuizK(string op)
@@ -144,7 +144,7 @@ namespace MvcApplication1.Controllers
         public ViewResult StartQuizGk()
         {
             string cat = "General Knowledge";
-            Quiz q = i.StartQuizGk(cat);
+            Quiz q = user.StartQuizGk(cat);
             return View(q);
 
         }

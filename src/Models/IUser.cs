@@ -9,7 +9,7 @@ using MvcApplication1;
 
 namespace MvcApplication1.Models
 {
-    public interface Interface1
+    public interface IUser
     {
         void save(UserInfo user);
         string Redirect(string userName);
