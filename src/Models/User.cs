@@ -67,7 +67,6 @@ namespace MvcApplication1.Models
 
         public Quiz StartQuizCS(String cs)
         {
-            Category c= new Category();
             Database1Entities3 db = new Database1Entities3();
             Category selCat = (from x in db.Categories
                                where x.Name.Equals(cs)
@@ -81,7 +80,6 @@ namespace MvcApplication1.Models
         }
         public Quiz StartQuizGs(String gs)
         {
-            Category c = new Category();
             Database1Entities3 db = new Database1Entities3();
             Category selCat = (from x in db.Categories
                                where x.Name.Equals(gs)
@@ -95,7 +93,6 @@ namespace MvcApplication1.Models
         }
         public Quiz StartQuizGk(String gk)
         {
-            Category c = new Category();
             Database1Entities3 db = new Database1Entities3();
             Category selCat = (from x in db.Categories
                                where x.Name.Equals(gk)

@@ -152,7 +152,6 @@ namespace MvcApplication1.Controllers
         }
         else
         {
-            List<Quiz> questions = (List<Quiz>)Session["questions"];
             Session["index"] = ((int)Session["index"]) + 1;
         }
         List<Quiz> current_questions = (List<Quiz>)Session["questions"];
@@ -187,7 +186,6 @@ namespace MvcApplication1.Controllers
         }
         else
         {
-            List<Quiz> questions = (List<Quiz>)Session["questions"];
             Session["index"] = ((int)Session["index"]) + 1;
         }
         List<Quiz> current_questions = (List<Quiz>)Session["questions"];
@@ -223,7 +221,6 @@ namespace MvcApplication1.Controllers
             }
             else
             {
-                List<Quiz> questions = (List<Quiz>)Session["questions"];
                 Session["index"] = ((int)Session["index"]) + 1;
             }
             List<Quiz> current_questions = (List<Quiz>)Session["questions"];
