@@ -17,7 +17,7 @@ namespace MvcApplication1.Models
         Quiz StartQuizCS(string cs);
         Quiz StartQuizGk(string gk);
         Quiz StartQuizGs(string gs);
-        void AddQuiz(String q, String a, String b, String c, String d, String crct, int categ);
+        void AddQuiz(String question, String a, String b, String c, String d, String correct, int category);
         void UploadQuiz(HttpPostedFileBase file, string category);
         bool Pass(string userName, string pswd);
         

@@ -105,17 +105,17 @@ namespace MvcApplication1.Models
 
         }
         
-        public void AddQuiz(String ques,String a,String b,String c,String d,String crct,int categ)
+        public void AddQuiz(String question,String a,String b,String c,String d,String correct,int category)
         {
             Database1Entities3 db = new Database1Entities3();
             Quiz q = new Quiz();
-            q.Question = ques;
+            q.Question = question;
             q.OptionA = a;
             q.OptionB = b;
             q.OptionC = c;
             q.OptionD = d;
-            q.Correct = crct;
-            q.Category = categ;
+            q.Correct = correct;
+            q.Category = category;
 
             db.Quizs.Add(q);
             db.SaveChanges();
@@ -129,18 +129,18 @@ namespace MvcApplication1.Models
                 Quiz q = new Quiz();
                 int cat=0;
 
-                String cltgr = fr.ReadLine() ?? "";
+                String categoryName = fr.ReadLine() ?? "";
 
-                if (cltgr.Equals("Computer Science"))
+                if (categoryName.Equals("Computer Science"))
                 {
                     cat = 1;
 
                 }
-                else if(cltgr.Equals("General Knowledge"))
+                else if(categoryName.Equals("General Knowledge"))
                 {
                     cat = 2;
                 }
-                else if(cltgr.Equals("General Science"))
+                else if(categoryName.Equals("General Science"))
                 {
                     cat = 3;
                 }
