@@ -251,7 +251,7 @@ namespace MvcApplication1.Controllers
 
     public ActionResult Edit1(Quiz q)
     {
-        Database1Entities3 entities1 = new Database1Entities3();
+        Database1Entities3 entities = new Database1Entities3();
 
         string question = Request["ques"];
         string option_a = Request["a"];
@@ -260,17 +260,17 @@ namespace MvcApplication1.Controllers
         string option_d = Request["d"];
         string correct_option = Request["correct"];
 
-        var qq = entities1.Quizs.Find(q.Id);
-        qq.Question = question;
-        qq.OptionA = option_a;
-        qq.OptionB = option_b;
-        qq.OptionC = option_c;
-        qq.OptionD = option_d;
-        qq.Correct = correct_option;
+        var quiz = entities.Quizs.Find(q.Id);
+        quiz.Question = question;
+        quiz.OptionA = option_a;
+        quiz.OptionB = option_b;
+        quiz.OptionC = option_c;
+        quiz.OptionD = option_d;
+        quiz.Correct = correct_option;
 
 
 
-        entities1.SaveChanges();
+        entities.SaveChanges();
 
         return RedirectToAction("Index");
     }
