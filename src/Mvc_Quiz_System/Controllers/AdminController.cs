@@ -67,7 +67,7 @@ namespace MvcApplication1.Controllers
     public ActionResult AddQuizManually()
     {
         string category = Request["h1"];
-        ViewBag.x = category;
+        ViewBag.Category = category;
         return View();
     }
 
